@@ -1,5 +1,4 @@
 # Stand-in for the formfill.example server, on localhost.
-# Start: python3 stubs/srg.py JOBS.json PORT; run srgen.exe with http_proxy=http://localhost:PORT
 import json, os, sys
 from http.server import BaseHTTPRequestHandler, HTTPServer
 from urllib.parse import urlparse, parse_qs
@@ -21,6 +20,7 @@ class Srg(BaseHTTPRequestHandler):
         elif page == 'query_det.php':
             out = jobs['records'].get(q['id'], {}).get(q['key'], 'NULL')
         else:
+            assert b'%%EOF' in open('/var/www/formfill.example/' + q['fname'], 'rb').read()
             queue[:] = [r for r in queue if r[2] != q['id']]
             out = 'OK'
         self.send_response(200)
