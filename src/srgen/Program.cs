@@ -56,7 +56,7 @@ foreach (KeyValuePair<string, AcroFields.Item> de in fields)
 
 }
 stamper.Close();
-String potato = webClient.DownloadString(string.Format("http://" + serv_add + "/srg/done.php?id={0}&fname=results/{1}.pdf&api=YOUR_API_KEY", Uri.EscapeDataString(ids[2]), Uri.EscapeDataString(ids[2])));
+webClient.DownloadString(string.Format("http://" + serv_add + "/srg/done.php?id={0}&fname=results/{1}.pdf&api=YOUR_API_KEY", Uri.EscapeDataString(ids[2]), Uri.EscapeDataString(ids[2])));
 reader2.Close();
 
 }
