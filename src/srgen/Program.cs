@@ -24,9 +24,8 @@ Console.Write("NULL");
 
 else
 {
-string qwer = type;
 string[] ids;
-ids = qwer.Split(',');
+ids = type.Split(',');
 
 for (int i = 0; i < ids.Length; i++)
     ids[i] = ids[i].Trim();
