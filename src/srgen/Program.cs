@@ -29,7 +29,7 @@ ids = type.Split(',');
 
 for (int i = 0; i < ids.Length; i++)
     ids[i] = ids[i].Trim();
-var templatePath = string.Format("{0}", ids[1]);
+var templatePath = ids[1];
 var pdfPath = string.Format("/var/www/formfill.example/results/{0}.pdf", ids[2]);
 
 Console.WriteLine(templatePath);
